@@ -1,0 +1,91 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using Multi_Tool.Properties;
+
+namespace Multi_Tool
+{
+    public partial class ConnInstr : Window
+    {
+        private string culture;
+        public ConnInstr()
+        {
+            InitializeComponent();
+            culture = Settings.Default.DefaultLanguage.Name;
+
+        }
+
+        private void inst_win_ok_btn_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            instr_1.Source = new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/pic/", culture, "/im-1.png")));
+            instr_2.Source = new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/pic/", culture, "/im-2.png")));
+            instr_3.Source = new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/pic/", culture, "/im-3.png")));
+            instr_4.Source = new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/pic/", culture, "/im-4.png")));
+        }
+
+        private void inst_win_driver_btn_Click(object sender, RoutedEventArgs e)
+        {
+            WebClient Client = new WebClient();
+            Client.DownloadProgressChanged += download_ProgressChanged;
+            Client.DownloadFileCompleted += download_Completed;
+            if (!File.Exists("./Drivers"))
+            {
+                Directory.CreateDirectory("./Drivers");
+            }
+            if (!File.Exists("./Drivers/Drivers.zip"))
+            {
+                Client.DownloadFileAsync(new Uri("http://downloads.example/projects/hwmt/oth/DRV/Huawei_Driver.zip"), "./Drivers/Drivers.zip");
+            }
+            else
+            {
+                Runner();
+            }
+
+        }
+
+        void download_ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+            try
+            {
+                download_progress_bar.Value = e.ProgressPercentage;
+
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+            }
+
+        }
+        void download_Completed(object sender, AsyncCompletedEventArgs e)
+        {
+
+            Runner();
+
+        }
+
+        void Runner()
+        {
+            try
+            {
+                if (File.Exists("./Drivers/DriverSetup.exe") == false) ZipFile.ExtractToDirectory("./Drivers/Drivers.zip", "./Drivers");
+                Process.Start(@".\Drivers\DriverSetup.exe");
+            }
+            catch (Exception)
+            {
+                download_progress_bar.Value = 0;
+            }
+
+        }
+
+    }
+}
