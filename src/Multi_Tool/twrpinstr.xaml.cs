@@ -46,9 +46,9 @@ namespace Multi_Tool
 
         private void twrp_inst_win_ok_btn_Click(object sender, RoutedEventArgs e)
         {
-            // file is appended unquoted, so a path with spaces reaches adb as several arguments.
-            // The call blocks the UI thread until adb exits.
-            string res = App.connHelper.executeAdb("sideload " + file);
+            // file is quoted, so a path with spaces reaches adb as one argument. The call blocks
+            // the UI thread until adb exits.
+            string res = App.connHelper.executeAdb("sideload \"" + file + "\"");
             // Null means no device or a failed run, so the no-connection window is shown instead
             // of an answer.
             if (res != null)

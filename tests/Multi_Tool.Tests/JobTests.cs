@@ -32,9 +32,9 @@ namespace Multi_Tool.Tests
         [Fact]
         public void SideloadSendsTheZipFromRecovery()
         {
-            File.WriteAllText("update.zip", "zip");
+            File.WriteAllText("my update.zip", "zip");
             conn.executeAdb("reboot recovery");
-            Assert.Contains("[100%] /storage/emulated/0/update.zip", conn.executeAdb("sideload update.zip"));
+            Assert.Contains("[100%] /storage/emulated/0/my update.zip", conn.executeAdb("sideload \"" + Path.GetFullPath("my update.zip") + "\""));
         }
 
         [Fact]
