@@ -35,22 +35,7 @@ namespace Multi_Tool
 
         private void inst_win_driver_btn_Click(object sender, RoutedEventArgs e)
         {
-            WebClient Client = new WebClient();
-            Client.DownloadProgressChanged += download_ProgressChanged;
-            Client.DownloadFileCompleted += download_Completed;
-            if (!File.Exists("./Drivers"))
-            {
-                Directory.CreateDirectory("./Drivers");
-            }
-            if (!File.Exists("./Drivers/Drivers.zip"))
-            {
-                Client.DownloadFileAsync(new Uri("http://downloads.example/projects/hwmt/oth/DRV/Huawei_Driver.zip"), "./Drivers/Drivers.zip");
-            }
-            else
-            {
-                Runner();
-            }
-
+            new Downloader().Download(new Uri(Settings.Default.ServerUrl + "oth/DRV/Huawei_Driver.zip"), "./Drivers", ref download_progress_bar, true, true, "DriverSetup.exe", ref download_status_textblock, null);
         }
 
         void download_ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
