@@ -194,7 +194,7 @@ namespace Stub
         {
             if (!File.Exists(file))
                 return FbLine("error: cannot load '" + file + "'");
-            long length = File.ReadAllBytes(file).Length;
+            long length = new FileInfo(file).Length;
             long max = MaxDownload;
             long chunks = partition == "system" ? (length + max - 1) / max : 1;
             List<string> lines = new List<string> { "target reported max download size of " + max + " bytes" };
