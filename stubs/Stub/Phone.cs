@@ -150,7 +150,7 @@ namespace Stub
                 return AdbError("adb: sideload connection failed: closed");
             if (!File.Exists(file))
                 return AdbError("adb: failed to read '" + file + "': No such file or directory");
-            long length = File.ReadAllBytes(file).Length;
+            long length = new FileInfo(file).Length;
             string target = "/storage/emulated/0/" + Path.GetFileName(file);
             Console.WriteLine("[ 50%] {0}", target);
             Console.WriteLine("[100%] {0}", target);
