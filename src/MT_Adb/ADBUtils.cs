@@ -136,14 +136,13 @@ namespace MT_Adb
 
         public string GetSN()
         {
-            // The Execute result is not checked; on failure the previous lastResult is parsed.
-            Execute("get-serialno");
-            string res = GetResult();
+            // When adb cannot run, the serial is "error", as for a reply with no output.
+            string res = Execute("get-serialno") > 0 ? GetResult() : "error";
             try
             {
-                // First 16 characters, or the trimmed whole reply when shorter. An "error" reply
-                // from Execute becomes the serial "error".
-                this.devsn = res.Substring(0, 16);
+                // The first line, or the trimmed whole reply when it has no line end. An "error"
+                // reply from Execute becomes the serial "error".
+                this.devsn = res.Substring(0, res.IndexOf('\n')).Trim();
             }
             catch
             {

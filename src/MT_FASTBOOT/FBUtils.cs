@@ -128,10 +128,10 @@ namespace MT_FASTBOOT
 
                     try
                     {
-                        // Takes the first 16 characters as the serial, e.g.
-                        // "ABCDEF0123456789\tfastboot" gives "ABCDEF0123456789". Shorter output
-                        // throws, and the trimmed whole reply is used instead.
-                        this.devsn = res.Substring(0, 16);
+                        // Takes what comes before the first tab as the serial, e.g.
+                        // "ABCDEF0123456789\tfastboot" gives "ABCDEF0123456789". Output with no
+                        // tab throws, and the trimmed whole reply is used instead.
+                        this.devsn = res.Substring(0, res.IndexOf('\t'));
                         this.cstate = 1;
                     }
                     catch

@@ -48,12 +48,14 @@ namespace Multi_Tool.Tests
         }
 
         [Fact]
-        public void GetSNGivesTheSixteenCharacterSerial()
+        public void GetSNGivesTheWholeSerialAndErrorWithoutAdb()
         {
+            Assert.Equal("error", new ADBUtils("./Tools/none.exe").GetSN());
             ADBUtils adb = new ADBUtils();
             FBUtils fb = new FBUtils();
+            adb.ConnState();
+            phone.SetState("serial", "ABCDEFGH0123456789");
             string serial = adb.GetSN();
-            Assert.Equal(16, serial.Length);
             Assert.Equal(phone.State("serial"), serial);
             adb.Execute("reboot bootloader");
             Assert.Equal("error", adb.GetSN());
