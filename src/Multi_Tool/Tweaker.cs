@@ -16,14 +16,14 @@ namespace Multi_Tool
             InitializeComponent();
         }
         /// <summary>
-        /// Set only by MessageWarn and MessageWarnDel. The command methods read it right afterwards
-        /// to decide whether to write.
+        /// Set only by MessageWarn and MessageWarnDel. The command methods read it right afterwards,
+        /// when the current value was read, to decide whether to write.
         /// </summary>
         private MessageBoxResult result;
         private int value;
         /// <summary>
-        /// Shared by the rotation combo box and the player text box. Either Apply button sends
-        /// whichever of the two was changed last.
+        /// Set by the rotation combo box and the player text box. Each Apply button sends its own
+        /// control's value instead.
         /// </summary>
         private string argument;
         private string fbline1;
@@ -73,7 +73,7 @@ namespace Multi_Tool
                 if (cmd != null)
                     MessageWarn(cmd, value);
                 else MessageError();    
-                if (result == MessageBoxResult.OK)
+                if (cmd != null && result == MessageBoxResult.OK)
                 {
                     App.connHelper.executeAdb("shell settings put " + basename + " " + parametre + " " + ShellQuote(value));
                     cmd = App.connHelper.executeAdb("shell settings get " + basename + " " + parametre);
@@ -102,7 +102,7 @@ namespace Multi_Tool
                 if (cmd != null)
                     MessageWarnDel(cmd, "Delete");
                 else MessageError();
-                if (result == MessageBoxResult.OK)
+                if (cmd != null && result == MessageBoxResult.OK)
                 {
                     App.connHelper.executeAdb("shell settings delete " + basename + " " + parametre);
                     string testcmd = App.connHelper.executeAdb("shell settings get " + basename + " " + parametre);
@@ -202,7 +202,7 @@ namespace Multi_Tool
         }
         private void bCornS_Click(object sender, RoutedEventArgs e)
         {
-            CommandPutGenerate("system", "user_rotation", argument, false);
+            CommandPutGenerate("system", "user_rotation", value.ToString(), false);
         }
         private void playerTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -210,7 +210,7 @@ namespace Multi_Tool
         }
         private void bMusLock_Click(object sender, RoutedEventArgs e)
         {
-            CommandPutGenerate("system", "white_music_for_keyguard", argument, false);
+            CommandPutGenerate("system", "white_music_for_keyguard", playerTextBox.Text, false);
         }
         /// <summary>
         /// Uses its own ADBUtils on ./Tools/adb.exe, a relative path resolved against the working
