@@ -54,6 +54,13 @@ namespace Multi_Tool
         void download_Completed(object sender, AsyncCompletedEventArgs e)
         {
 
+            if (e.Error != null)
+            {
+                File.Delete("./Drivers/Drivers.zip");
+                download_progress_bar.Value = 0;
+                MessageBox.Show(e.Error.ToString());
+                return;
+            }
             Runner();
 
         }
@@ -65,9 +72,10 @@ namespace Multi_Tool
                 if (File.Exists("./Drivers/DriverSetup.exe") == false) ZipFile.ExtractToDirectory("./Drivers/Drivers.zip", "./Drivers");
                 Process.Start(@".\Drivers\DriverSetup.exe");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 download_progress_bar.Value = 0;
+                MessageBox.Show(ex.ToString());
             }
 
         }

@@ -58,9 +58,13 @@ namespace Multi_Tool
 
                 }
             }
-            else if (this.tryRunAfterDownload)
+            else
             {
-                this.RunAdterDownload();
+                if (this.tryRunAfterDownload)
+                {
+                    this.RunAdterDownload();
+                }
+                this.IsFinished?.Invoke();
             }
         }
 
@@ -78,15 +82,24 @@ namespace Multi_Tool
 
         void download_Completed(object sender, AsyncCompletedEventArgs e)
         {
+            // A failed download leaves a partial file, which would block the next try.
+            if (e.Error != null)
+            {
+                File.Delete(this.downloadDir + "/" + this.GetUriFilename());
+                progressBar.Value = 0;
+                textBlock.Text = string.Format("{0} {1}: {2}", utils.ResToCode("m_dowloading"), this.GetUriFilename(), e.Error.Message);
+                this.IsFinished?.Invoke();
+                return;
+            }
             textBlock.Text = string.Format("{0} {1} {2}", utils.ResToCode("m_dowloading"), this.GetUriFilename(), utils.ResToCode("m_complete"));
 
             if (this.extractAfterDownload)
             {
                 this.ExtractDownloadedFile();
-                if (this.tryRunAfterDownload && this.runFileName != null)
-                {
-                    this.RunAdterDownload();
-                }
+            }
+            if (this.tryRunAfterDownload && this.runFileName != null)
+            {
+                this.RunAdterDownload();
             }
 
             this.IsFinished?.Invoke();
@@ -127,6 +140,7 @@ namespace Multi_Tool
             {
                 MessageBox.Show(ex.ToString(), "Canceled");
             }
+            process.Dispose();
             progressBar.Value = 0;
         }
 
