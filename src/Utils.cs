@@ -177,7 +177,7 @@ class Utils
             g_answer = "Unlocked";
 
         if (input.Contains("dd"))
-            ResToCode("i_FRP_Phone_Finder_or_boot_is_locked");
+            g_answer = ResToCode("i_FRP_Phone_Finder_or_boot_is_locked");
 
         return g_answer;
     }

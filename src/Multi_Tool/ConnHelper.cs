@@ -17,7 +17,7 @@ namespace Multi_Tool
         private ADBUtils adbUtils;
         private FBUtils fbUtils;
         private bool timeStarted = false;
-        private bool executeInProgress = false;
+        private int executeInProgress = 0;
         /// <summary>
         /// Stays -1 until the first timer tick after Start.
         /// </summary>
@@ -87,12 +87,11 @@ namespace Multi_Tool
             {
                 // Waits in 500 ms steps while another execute call holds the flag. The timer's
                 // polling does not use this flag.
-                while (executeInProgress)
+                while (Interlocked.Exchange(ref executeInProgress, 1) == 1)
                 {
                     Thread.Sleep(500);
                 }
 
-                executeInProgress = true;
                 if (checkADBConnection() == 1)
                 {
                     if (adbUtils.Execute(command) == 1)
@@ -116,19 +115,17 @@ namespace Multi_Tool
             }
             finally
             {
-                executeInProgress = false;
+                executeInProgress = 0;
             }
         }
         public string executeFastboot(string command)
         {
             try
             {
-                while (executeInProgress)
+                while (Interlocked.Exchange(ref executeInProgress, 1) == 1)
                 {
                     Thread.Sleep(500);
                 }
-
-                executeInProgress = true;
 
                 // A null command throws on Length, and the catch returns null.
                 if (checkFBConnection() == 1 && command.Length > 0)
@@ -154,7 +151,7 @@ namespace Multi_Tool
             }
             finally
             {
-                executeInProgress = false;
+                executeInProgress = 0;
             }
         }
         public int checkADBConnection()
