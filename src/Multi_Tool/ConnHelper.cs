@@ -130,7 +130,7 @@ namespace Multi_Tool
                 // A null command throws on Length, and the catch returns null.
                 if (checkFBConnection() == 1 && command.Length > 0)
                 {
-                    if (fbUtils.Execute(command) == 1)
+                    if (fbUtils.Execute(command) == FBUtils.ReturnCodes.COMMAND_SUCCESS)
                     {
                         return fbUtils.GetResult();
                     }

@@ -35,7 +35,7 @@ namespace Multi_Tool
                     int exRes = fbUtils.Execute(command);
                     // A command that cannot be run is reported and skipped; the loop always
                     // continues.
-                    if (exRes == -2)
+                    if (exRes == MT_FASTBOOT.FBUtils.ReturnCodes.EXECUTE_ERROR)
                     {
                         CallErrorAction("Error#2");
                         continue;
