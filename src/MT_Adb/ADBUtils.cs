@@ -62,8 +62,8 @@ namespace MT_Adb
 
         public int Execute(string command)
         {
-            // initDone stays false in the shown code, so the executable's existence is rechecked
-            // before every command.
+            // initDone is never set, so the executable's existence is rechecked before every
+            // command.
             if (!this.initDone)
             {
                 if (this.Init(true, false, true, false) != ReturnCodes.INIT_SUCCESS)
@@ -83,12 +83,11 @@ namespace MT_Adb
                     this.process.StartInfo = this.startInfo;
                     this.process.Start();
                     string std_res = this.process.StandardOutput.ReadToEnd();
-                    string rq_res = "error";
                     // Empty output is stored as "error" so that ConnState reads it as no device.
                     // Real output containing "error" is read the same way.
                     if (std_res.Equals(""))
                     {
-                        this.lastResult = rq_res;
+                        this.lastResult = "error";
                     }
                     else
                     {

@@ -67,8 +67,8 @@ namespace MT_FASTBOOT
 
         public int Execute(string command)
         {
-            // initDone stays false in the shown code, so the executable's existence is rechecked
-            // before every command.
+            // initDone is never set, so the executable's existence is rechecked before every
+            // command.
             if (!this.initDone)
             {
                 if (this.Init(true, false, true, true) != ReturnCodes.INIT_SUCCESS)

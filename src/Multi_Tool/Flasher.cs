@@ -42,7 +42,7 @@ namespace Multi_Tool
                     }
                     result = fbUtils.GetResult();
 
-                    if ((result != null))
+                    if (result != null)
                     {
                         string ans = utils.FB_answer_replace(result, command);
                         // An unrecognized reply or a lock-related failure shows the raw output
